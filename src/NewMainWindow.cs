@@ -260,17 +260,20 @@ namespace Funtastic
                     // Asks the console to quit on its own before the handle is released.
                     // Exceptions are swallowed so closing the window never fails here.
                     _fsi.StandardInput.WriteLine("#quit;;");
-                    _fsi.Close();
                 }
                 catch (Exception){}
             }
             try
             {
-                // Close only releases the handle, so this waits up to 1000 ms and then kills the
-                // process. Any exception, such as one from a released handle, is ignored.
+                // This waits up to 1000 ms, kills the process if it is still running, and only
+                // then releases the handle. Any exception is ignored.
                 if (_fsi != null && (!_fsi.HasExited && !_fsi.WaitForExit(1000)))
                 {
                     _fsi.Kill();
+                }
+                if (_fsi != null)
+                {
+                    _fsi.Close();
                 }
             }
             catch (Exception)
@@ -284,11 +287,11 @@ namespace Funtastic
             if (_fsi.HasExited)
             {
                 tbOutput.AppendText("\nFsi.exe seems to be crashed...");
+                return;
             }
 
             // The ";;" ends the submission for the interactive console; the text after it only
-            // sends line breaks so Fsi reads the line at once. This runs even when the process has
-            // exited, and then the write can throw.
+            // sends line breaks so Fsi reads the line at once.
             _fsi.StandardInput.Write(avaEditor.SelectedText + ";;\n\r\r");
             _fsi.StandardInput.Flush();
         }
@@ -298,6 +301,7 @@ namespace Funtastic
             if (_fsi.HasExited)
             {
                 tbOutput.AppendText("\nFsi.exe seems to be crashed...");
+                return;
             }
 
             _fsi.StandardInput.Write(avaEditor.Text + ";;\n\r\r");
@@ -586,17 +590,18 @@ namespace Funtastic
             {
                 // Bitwise OR of two Key values folds a two-key combination into one enum value, so
                 // these case labels stand for the pair of system keys, not for the browser keys
-                // they name. The pair is cleared after any two keys, matched or not.
+                // they name. The pair is cleared only when it matched, so it always holds the last
+                // two keys.
                 switch (_previousKey.Value | _currentKey.Value)
                 {
                     case Key.BrowserSearch:
                     case Key.BrowserFavorites:
                         e.Handled = true;
                         SendSelectedCodeToFsi();
+                        _previousKey = null;
+                        _currentKey = null;
                         break;
                 }
-                _previousKey = null;
-                _currentKey = null;
             }
         }
 

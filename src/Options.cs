@@ -45,7 +45,7 @@ namespace Funtastic
         {
             // The path is stored even when it is marked red; the border colour is only a hint.
             Settings.FsPath=_path.Text;
-            Close();
+            DialogResult = true;
         }
 
         private void _choosepath_Click(object sender, RoutedEventArgs e)
