@@ -67,6 +67,10 @@ namespace Funtastic
             comboLayoutGallery.SelectionChanged += comboLayoutGallery_SelectionChanged;
             avaEditor.TextChanged += avaEditor_TextChanged;
             tbOutput.TextChanged += tbOutput_TextChanged;
+
+            // Settings must be loaded before a file given on the command line enters the recent
+            // list, and before the layout, dialogs and recent list use them.
+            Settings.LoadValues();
         }
 
         private void btnnew_Click(object sender, RoutedEventArgs e)
@@ -81,6 +85,11 @@ namespace Funtastic
 
         private void recentItems_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
+            // SelectedIndex is -1 when the selection is cleared, and then there is nothing to open.
+            if (recentItems.SelectedIndex < 0)
+            {
+                return;
+            }
             if (_scriptChanged)
             {
                 DialogResult dr = System.Windows.Forms.MessageBox.Show(Properties.Resources.MainWindow_btnopen_Click_OpenAnyway, "Funtastic", MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Warning);
@@ -90,8 +99,6 @@ namespace Funtastic
                 }
             }
 
-            // SelectedIndex is -1 when the selection is cleared, and indexing the list with it
-            // throws.
             string filename = Settings.RecentDocuments[recentItems.SelectedIndex].FullName;
 
             if (File.Exists(filename))
@@ -150,10 +157,8 @@ namespace Funtastic
             }
             else
             {
+                // FileOk calls SelectRecentDocument after a save.
                 _saveFileDialog.ShowDialog();
-                // FileOk already calls SelectRecentDocument after a save. This second call runs
-                // even if the dialog was cancelled, and then it adds an entry with an empty path.
-                SelectRecentDocument();
             }
         }
 
@@ -403,9 +408,6 @@ namespace Funtastic
             // under "F#" for .fsx files, then looked up again by that name.
             HighlightingManager.Instance.RegisterHighlighting("F#", new string[] { ".fsx"}, HighlightingLoader.Load(HighlightingLoader.LoadXshd(new XmlTextReader(new StreamReader(new MemoryStream(Properties.Resources.FsHighlighting)))), HighlightingManager.Instance));
             avaEditor.SyntaxHighlighting = HighlightingManager.Instance.GetDefinition("F#");
-
-            // Settings must be loaded before the layout, dialogs and recent list use them.
-            Settings.LoadValues();
 
             ChangeLayout(Settings.WindowLayout);
             // Selecting the gallery item raises its SelectionChanged, which applies the same

@@ -118,10 +118,9 @@ namespace Funtastic
 
         public static bool AddRecentDocument(Document doc)
         {
-            // A document is rejected when any stored path starts with its path. For example,
-            // "C:\a.fsx" is rejected if "C:\a.fsx.bak" is stored. Nothing is added and false is
-            // returned.
-            var existingItems = from Document adoc in recentDocuments where adoc.FullName.StartsWith(doc.FullName) select adoc;
+            // A document is rejected when the same path is already stored. Nothing is added and
+            // false is returned.
+            var existingItems = from Document adoc in recentDocuments where adoc.FullName == doc.FullName select adoc;
             if (existingItems.Count() > 0)
                 return false;
 

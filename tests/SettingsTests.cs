@@ -22,13 +22,16 @@ namespace Funtastic.Tests
 
             Assert.True(Settings.AddRecentDocument(new Document { FullName = @"C:\s\a.fsx", Date = start }));
             Assert.False(Settings.AddRecentDocument(new Document { FullName = @"C:\s\a.fsx", Date = start.AddDays(1) }));
-            for (int i = 1; i <= 5; i++)
+            // A path that a stored path starts with is another document.
+            Assert.True(Settings.AddRecentDocument(new Document { FullName = @"C:\s\a.fs", Date = start.AddDays(1) }));
+            for (int i = 2; i <= 5; i++)
             {
                 Settings.AddRecentDocument(new Document { FullName = @"C:\s\" + i + ".fsx", Date = start.AddDays(i) });
             }
 
             Assert.Equal(5, Settings.RecentDocuments.Count);
             Assert.DoesNotContain(Settings.RecentDocuments, d => d.FullName == @"C:\s\a.fsx");
+            Assert.Contains(Settings.RecentDocuments, d => d.FullName == @"C:\s\a.fs");
         }
 
         [Fact]
