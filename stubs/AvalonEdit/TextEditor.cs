@@ -1,6 +1,7 @@
 // Stands in for AvalonEdit's TextEditor: a plain multi-line text box with no colouring and no line
 // numbers. Text, selection, TextChanged, Drop, FontSize and Undo, Redo, Copy, Cut and Paste come
 // from TextBox.
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using ICSharpCode.AvalonEdit.Highlighting;
@@ -18,6 +19,17 @@ namespace ICSharpCode.AvalonEdit
             AcceptsReturn = true;
             VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
             HorizontalScrollBarVisibility = ScrollBarVisibility.Auto;
+            PreviewDragOver += TextEditor_PreviewDragOver;
+        }
+
+        private void TextEditor_PreviewDragOver(object sender, DragEventArgs e)
+        {
+            // A TextBox refuses dragged files; the editor lets them through to its Drop handlers.
+            if (e.Data.GetDataPresent(DataFormats.FileDrop))
+            {
+                e.Effects = DragDropEffects.Copy;
+                e.Handled = true;
+            }
         }
 
         public TextEditorOptions Options
