@@ -9,15 +9,10 @@ namespace Funtastic.Tests
     {
         private static readonly string SettingsFile = AppDomain.CurrentDomain.BaseDirectory + "\\Settings.xml";
 
-        private static void ClearRecentDocuments()
-        {
-            Settings.RecentDocuments.Clear();
-        }
-
         [Fact]
         public void AddRecentDocument_RefusesTheSamePathAndKeepsFive()
         {
-            ClearRecentDocuments();
+            Settings.RecentDocuments.Clear();
             var start = new DateTime(2020, 1, 1);
 
             Assert.True(Settings.AddRecentDocument(new Document { FullName = @"C:\s\a.fsx", Date = start }));
@@ -37,7 +32,7 @@ namespace Funtastic.Tests
         [Fact]
         public void SaveValues_ThenLoadValues_GivesTheSettingsBack()
         {
-            ClearRecentDocuments();
+            Settings.RecentDocuments.Clear();
             Settings.FsPath = @"C:\fsharp";
             Settings.WindowLayout = Layout.Hidden;
             Settings.AddRecentDocument(new Document { FullName = @"C:\s\b.fsx", Date = new DateTime(2021, 2, 3, 4, 5, 6) });
@@ -45,7 +40,7 @@ namespace Funtastic.Tests
 
             Settings.FsPath = "";
             Settings.WindowLayout = Layout.Vertical;
-            ClearRecentDocuments();
+            Settings.RecentDocuments.Clear();
             Settings.LoadValues();
 
             Assert.Equal(@"C:\fsharp", Settings.FsPath);
@@ -58,7 +53,7 @@ namespace Funtastic.Tests
         [Fact]
         public void LoadValues_StopsAtAnUnreadableDate()
         {
-            ClearRecentDocuments();
+            Settings.RecentDocuments.Clear();
             File.WriteAllText(SettingsFile,
                 "<Settings><Main><FsPath>C:\\f</FsPath><WindowLayout>Horizontal</WindowLayout></Main>" +
                 "<RecentDocuments>" +
