@@ -224,7 +224,7 @@ namespace Funtastic
         {
             // StreamReader finds the encoding from a byte order mark and defaults to UTF-8.
             // FileMode.Open throws if the file has been removed since the check.
-            using (StreamReader sr = new StreamReader(new FileStream(fileName, FileMode.Open)))
+            using (StreamReader sr = new StreamReader(new FileStream(fileName, FileMode.Open, FileAccess.Read)))
             {
                 avaEditor.Text = sr.ReadToEnd();
                 sr.Close();
@@ -271,7 +271,8 @@ namespace Funtastic
             try
             {
                 // This waits up to 1000 ms, kills the process if it is still running, and only
-                // then releases the handle. Any exception is ignored.
+                // then releases the handle, so a later send finds no console. Any exception is
+                // ignored.
                 if (_fsi != null && (!_fsi.HasExited && !_fsi.WaitForExit(1000)))
                 {
                     _fsi.Kill();
@@ -279,6 +280,7 @@ namespace Funtastic
                 if (_fsi != null)
                 {
                     _fsi.Close();
+                    _fsi = null;
                 }
             }
             catch (Exception)
@@ -289,7 +291,7 @@ namespace Funtastic
 
         private void SendSelectedCodeToFsi()
         {
-            if (_fsi.HasExited)
+            if (_fsi == null || _fsi.HasExited)
             {
                 tbOutput.AppendText("\nFsi.exe seems to be crashed...");
                 return;
@@ -303,7 +305,7 @@ namespace Funtastic
 
         private void SendCodeToFsi()
         {
-            if (_fsi.HasExited)
+            if (_fsi == null || _fsi.HasExited)
             {
                 tbOutput.AppendText("\nFsi.exe seems to be crashed...");
                 return;
@@ -338,7 +340,7 @@ namespace Funtastic
                 }
 
                 // Keeps showing the Options dialog until FsPath points to an existing Fsi.exe.
-                // Only a false result cancels, and then _fsi stays as it was.
+                // Only a false result cancels, and then _fsi stays null.
                 while (!File.Exists(Settings.FsPath + "\\Fsi.exe") || Settings.FsPath == "")
                 {
                     Options options = new Options();

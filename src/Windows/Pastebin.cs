@@ -85,12 +85,11 @@ namespace Funtastic.Windows
                 // service both end up in the output.
                 return query;
             }
-            catch
+            catch (Exception ex)
             {
+                // A network or I/O failure shows its message in the output label.
+                return ex.Message;
             }
-            // Any network or I/O failure is swallowed and yields "", which clears the output
-            // label.
-            return "";
 
         }
 
