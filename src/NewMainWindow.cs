@@ -583,7 +583,7 @@ namespace Funtastic
                 e.Handled = true;
                 int index = avaEditor.SelectionStart;
                 avaEditor.Text = avaEditor.Text.Insert(index, Space4);
-                avaEditor.SelectionStart = index + 4;
+                avaEditor.SelectionStart = index + Space4.Length;
             }
             _previousKey = _currentKey;
             // SystemKey is Key.None unless Alt or F10 is involved, so _currentKey gets a value on
